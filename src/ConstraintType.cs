@@ -1,0 +1,6 @@
+public enum ConstraintType
+{
+	Wood,
+	Steel,
+	SteelCable
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class IconsInMenu : MonoBehaviour
+{
+	public void hide()
+	{
+		gameObject.SetActive(false);
+	}
+}
