@@ -47,7 +47,7 @@ public static class Program
 		switch (words[0])
 		{
 			case "tap":
-				Tap(words[1]);
+				Tap(string.Join(" ", words.Skip(1)));
 				break;
 			case "drag":
 				float[] v = words.Skip(1).Take(4).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();

@@ -11,6 +11,7 @@ public class FailColliderScript : MonoBehaviour
 		if (!engine.isRunning || failedRun == engine.runNumber || engine.vehiclePosition.y > transform.position.y)
 			return;
 		failedRun = engine.runNumber;
+		endScreen.SetActive(true);
 		endScreen.GetComponent<EndGameGUI>().tryFailPopup();
 	}
 }

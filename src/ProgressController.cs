@@ -56,6 +56,7 @@ public class ProgressController : MonoBehaviour
 		EndGameGUI endGameGUI = endScreen.GetComponent<EndGameGUI>();
 		if (bridge.cost > bridge.maxTotalCost)
 		{
+			endScreen.SetActive(true);
 			endGameGUI.tryFailPopup();
 			return;
 		}
