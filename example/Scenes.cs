@@ -73,15 +73,9 @@ public static class Scenes
 	// Each public object field the script leaves unset gets a child named after the field, with that component.
 	static void Fill(MonoBehaviour script)
 	{
-		foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-		{
-			if (field.GetValue(script) != null)
-				continue;
-			if (field.FieldType == typeof(GameObject))
-				field.SetValue(script, Child(script.gameObject, field.Name));
-			else if (typeof(Component).IsAssignableFrom(field.FieldType))
-				field.SetValue(script, Component(Child(script.gameObject, field.Name), field.FieldType));
-		}
+		Menu(script, script.gameObject, script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
+			.Where(f => f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+			.Select(f => f.Name).ToArray());
 	}
 
 	static object Component(GameObject go, Type type)
@@ -104,22 +98,17 @@ public static class Scenes
 		MainMenu main = mainGO.AddComponent<MainMenu>();
 		main.slideOnStart = true;
 		Add<ChooseWorldMenu>(mainGO, "WorldMenu");
-		for (int world = 1; world <= 4; world++)
-			typeof(MainMenu).GetField("world" + world).SetValue(main, Button(mainGO, "WorldMenu/world" + world, "label").gameObject);
-		for (int world = 1; world <= 4; world++)
-			main.transform.Find("WorldMenu/world" + world).position = new Vector3(-500 + 200 * world, -100);
-		main.coinMenu = CoinsBar(mainGO, 400, 330);
-		main.moreGamesButton = Button(mainGO, "moreGamesButton").gameObject;
-		main.moreGamesButton.transform.position = new Vector3(-400, -300);
+		main.world1 = At(Button(mainGO, "WorldMenu/world1", "label"), -300, -100);
+		main.world2 = At(Button(mainGO, "WorldMenu/world2", "label"), -100, -100);
+		main.world3 = At(Button(mainGO, "WorldMenu/world3", "label"), 100, -100);
+		main.world4 = At(Button(mainGO, "WorldMenu/world4", "label"), 300, -100);
+		main.coinMenu = At(CoinsBar(mainGO), 400, 330);
+		main.moreGamesButton = At(Button(mainGO, "moreGamesButton"), -400, -300);
 		main.otherGames = Child(mainGO, "otherGames", 0, 330);
-		main.storeButton = Button(mainGO, "storeButton").gameObject;
-		main.storeButton.transform.position = new Vector3(400, -300);
-		main.optionsButton = Button(mainGO, "optionsButton").gameObject;
-		main.optionsButton.transform.position = new Vector3(300, 330);
-		main.rateButton_v1 = Button(mainGO, "rateButton_v1", "ver1/label2").gameObject;
-		main.rateButton_v1.transform.position = new Vector3(-200, -300);
-		main.rateButton_v2 = Button(mainGO, "rateButton_v2").gameObject;
-		main.rateButton_v2.transform.position = new Vector3(-200, -300);
+		main.storeButton = At(Button(mainGO, "storeButton"), 400, -300);
+		main.optionsButton = At(Button(mainGO, "optionsButton"), 300, 330);
+		main.rateButton_v1 = At(Button(mainGO, "rateButton_v1", "ver1/label2"), -200, -300);
+		main.rateButton_v2 = At(Button(mainGO, "rateButton_v2"), -200, -300);
 		Icons(mainGO, "icons");
 
 		GameObject managerGO = Child(null, "MenuManager");
@@ -139,12 +128,10 @@ public static class Scenes
 		for (int level = 1; level <= LevelNameHelper.levelBinding.Length; level++)
 		{
 			int page = (level - 1) / 6, place = (level - 1) % 6;
-			Button(slide.levelsParentGO, "Level" + level, "label").transform.localPosition = new Vector3(900 * page + 240 + 200 * (place % 3 - 1), place < 3 ? 100 : -100);
+			At(Button(slide.levelsParentGO, "Level" + level, "label"), 900 * page + 240 + 200 * (place % 3 - 1), place < 3 ? 100 : -100);
 		}
-		slide.rightArrowBS = Button(slide.gameObject, "rightArrow");
-		slide.rightArrowBS.transform.localPosition = new Vector3(450, 0);
-		slide.leftArrowBS = Button(slide.gameObject, "leftArrow");
-		slide.leftArrowBS.transform.localPosition = new Vector3(-450, 0);
+		At(slide.rightArrowBS = Button(slide.gameObject, "rightArrow"), 450, 0);
+		At(slide.leftArrowBS = Button(slide.gameObject, "leftArrow"), -450, 0);
 		slide.ssCamera = camera;
 		Icons(levelSelectGO, "icons");
 
@@ -158,12 +145,17 @@ public static class Scenes
 		Add<MenuAdvertisement>(null, "MenuAdvertisement");
 	}
 
-	static GameObject CoinsBar(GameObject parent, float x, float y)
+	static CoinsBarMenu CoinsBar(GameObject parent)
 	{
 		CoinsBarMenu bar = Add<CoinsBarMenu>(parent, "coinMenu");
-		bar.transform.localPosition = new Vector3(x, y);
 		Fill(bar);
-		return bar.gameObject;
+		return bar;
+	}
+
+	static GameObject At(Component component, float x, float y)
+	{
+		component.transform.localPosition = new Vector3(x, y);
+		return component.gameObject;
 	}
 
 	static IconsContainerController Icons(GameObject parent, string path)
@@ -203,8 +195,8 @@ public static class Scenes
 		Fill(globals.engineLocal);
 
 		ProgressController progress = Add<ProgressController>(null, "Finish");
-		progress.transform.position = new Vector3(550, 0);
-		Add<FailColliderScript>(null, "FailCollider").transform.position = new Vector3(0, -300);
+		At(progress, 550, 0);
+		At(Add<FailColliderScript>(null, "FailCollider"), 0, -300);
 		Add<UnderConstructionSpritesManager>(null, "UnderConstruction");
 		progress.gameplayGUI = GUI(interaction);
 	}
@@ -215,8 +207,7 @@ public static class Scenes
 		GameplayGUI gui = guiGO.AddComponent<GameplayGUI>();
 		gui.engineUserInteraction = interaction;
 
-		gui.hintBS = Button(guiGO, "hintBS", "ver1/label", "ver2/icon", "ver2/number");
-		gui.hintBS.transform.localPosition = new Vector3(0, 330);
+		At(gui.hintBS = Button(guiGO, "hintBS", "ver1/label", "ver2/icon", "ver2/number"), 0, 330);
 		gui.hintHelper = gui.hintBS.gameObject.AddComponent<HintHelper>();
 		gui.modeBS = Button(guiGO, "modeBS", "BuildMode", "DestroMode");
 		gui.gridBS = Button(guiGO, "gridBS", "GridOn", "GridOff");
@@ -263,7 +254,7 @@ public static class Scenes
 		Child(gui.ThreeStarsSolution, "MenuBackground");
 
 		Fill(gui);
-		gui.levelName.transform.localPosition = new Vector3(0, 360);
+		At(gui.levelName, 0, 360);
 		return gui;
 	}
 
@@ -290,14 +281,13 @@ public static class Scenes
 		end.hintBS = end.hintButton = Button(end.parent, "HintButton", "ver1/label", "ver2");
 		end.hintBS.gameObject.AddComponent<PulseMe>();
 		end.rateThisAppButton = Button(end.parent, "rateThisAppButton", "ver1", "ver2/label");
-		end.coinMenu = CoinsBar(end.parent, 400, 330);
+		end.coinMenu = At(CoinsBar(end.parent), 400, 330);
 		Child(end.parent, "MoreFreeGames");
 		Menu(end, end.parent, "nextLevesBS", "restartLevelBS", "mainMenuBS", "upgradeBS", "levelSelectBS", "shareButton",
 			"bstar1", "bstar2", "bstar3", "sstar1", "sstar2", "sstar3", "failLabel", "succesLabel", "scoreGO", "scoreLabelGO", "otherGames", "otherGames2");
 		Text(end.scoreGO, "");
 		StoreMenu store = Store(endGO, "StoreMenu");
-		store.transform.localPosition = new Vector3(0, -1000);
-		end.storeMenu = store.gameObject;
+		end.storeMenu = At(store, 0, -1000);
 		end.backStoreBS = store.backButton;
 		Menu(end, end.easyModePopup = Child(endGO, "easyModePopup"), "easyModeBuy", "easyModeCancel");
 		Menu(end, end.hardModePopup = Child(endGO, "hardModePopup"), "hardModeBuy", "hardModeCancel");

@@ -75,7 +75,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return (Transform)components[0]; } }
-		public bool activeSelf { get { return isActive; } }
 
 		public bool activeInHierarchy
 		{
