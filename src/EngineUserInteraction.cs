@@ -56,8 +56,12 @@ public class EngineUserInteraction : MonoBehaviour
 		{
 			if (isBuildingModeActive)
 				dragStart = bridge.PointNear(at, Globals.ppRadius);
-			else if (bridge.GirderNear(at, Globals.ppRadius) != null)
-				bridge.RemoveGirder(bridge.GirderNear(at, Globals.ppRadius));
+			else
+			{
+				Bridge.Girder touched = bridge.GirderNear(at, Globals.ppRadius);
+				if (touched != null)
+					bridge.RemoveGirder(touched);
+			}
 		}
 		if (dragStart == null)
 			return;

@@ -33,8 +33,10 @@ public class PhysicsEngine : MonoBehaviour
 	void Update()
 	{
 		if (isRunning)
+		{
 			Step();
-		bridge.UpdateViews();
+			bridge.UpdateViews();
+		}
 		vehicle.transform.position = vehiclePosition;
 	}
 

@@ -143,8 +143,7 @@ public abstract class GameTest : IDisposable
 		Run("tap GUI/runTestBS\nwait " + seconds);
 	}
 
-	protected const string Deck = "0,0,100,0,0;100,0,200,0,0;200,0,300,0,0;300,0,400,0,0";
+	protected static string Deck = HintHelper.BEST_SOLUTION_STEPS[0];
 	protected static string Best = string.Join(";", HintHelper.BEST_SOLUTION_STEPS);
-	protected const string Extreme = "0,0,100,0,0;100,0,200,0,0;200,0,300,0,0;300,0,400,0,0;0,0,50,-40,0;50,-40,100,0,0;100,0,150,-40,0;"
-		+ "150,-40,200,0,0;200,0,250,-40,0;250,-40,300,0,0;300,0,350,-40,0;350,-40,400,0,0;50,-40,150,-40,0;150,-40,250,-40,0;250,-40,350,-40,0";
+	protected const string Extreme = HintHelper.EXTREME_SOLUTION;
 }
