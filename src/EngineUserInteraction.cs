@@ -71,6 +71,8 @@ public class EngineUserInteraction : MonoBehaviour
 		if (Input.GetMouseButtonUp(0))
 		{
 			Bridge.Point endPoint = bridge.PointNear(end, Globals.ppRadius);
+			if (endPoint != null && Vector3.Distance(dragStart.position, endPoint.position) > Bridge.maxLengths[(int)type])
+				endPoint = null;
 			if (endPoint == null && Vector3.Distance(dragStart.position, end) > Globals.ppRadius)
 				endPoint = bridge.AddPoint(end);
 			if (endPoint != null && endPoint != dragStart)

@@ -11,6 +11,7 @@ public class PhysicsEngine : MonoBehaviour
 	const float gravity = 100f;
 	const float vehicleLoad = 3000f;
 	const float vehicleSpeed = 100f;
+	const float steepestRise = 1f; // the vehicle climbs no girder steeper than 45 degrees
 	const float damping = 0.98f;
 	const int iterations = 20;
 
@@ -45,6 +46,7 @@ public class PhysicsEngine : MonoBehaviour
 		builtBridge = bridge.Save();
 		runNumber++;
 		isRunning = true;
+		bridge.isStressEnabled = true;
 		vehiclePosition = vehicleStart;
 		fallSpeed = 0;
 	}
@@ -52,6 +54,7 @@ public class PhysicsEngine : MonoBehaviour
 	public void StopSimulation()
 	{
 		isRunning = false;
+		bridge.isStressEnabled = false;
 		bridge.Clear();
 		bridge.Load(builtBridge);
 		vehiclePosition = vehicleStart;
@@ -111,11 +114,12 @@ public class PhysicsEngine : MonoBehaviour
 	{
 		Bridge.Girder support = null;
 		float x = vehiclePosition.x + vehicleSpeed * dt;
-		float height = x <= anchors[0].x || x >= anchors[1].x ? 0 : float.MinValue;
+		float height = (x <= anchors[0].x || x >= anchors[1].x) && vehiclePosition.y + 5 >= 0 ? 0 : float.MinValue;
 		foreach (Bridge.Girder girder in bridge.girders.Where(g => g.type != ConstraintType.SteelCable && Math.Min(g.a.position.x, g.b.position.x) <= x && Math.Max(g.a.position.x, g.b.position.x) >= x && g.a.position.x != g.b.position.x))
 		{
 			float y = girder.a.position.y + (girder.b.position.y - girder.a.position.y) * Along(girder, x);
-			if (y <= vehiclePosition.y + 5 && y > height)
+			float rise = (girder.b.position.y - girder.a.position.y) / (girder.b.position.x - girder.a.position.x);
+			if (y <= vehiclePosition.y + 5 && y > height && rise <= steepestRise)
 			{
 				height = y;
 				support = girder;

@@ -29,6 +29,8 @@ public class BuildingTests : GameTest
 		Assert.InRange(last.length, 98, 100);
 		Assert.True(last.b.position.x < 300);
 		Assert.False(last.b.isAnchor);
+		Run("drag 0 -120 60 -60\ndrag 60 -60 103 0\ndrag 0 0 200 0");
+		Assert.Equal(100, Bridge.girders.Last().length);
 	}
 
 	[Fact]

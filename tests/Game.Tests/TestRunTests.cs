@@ -12,7 +12,7 @@ public class TestRunTests : GameTest
 	}
 
 	[Fact]
-	public void WithNoBridgeTheVehicleFallsAndRepeatedFailsOfferEasyMode()
+	public void WithNoBridgeOrFromADipTheVehicleFallsAndRepeatedFailsOfferEasyMode()
 	{
 		if (RunFresh())
 			return;
@@ -25,7 +25,9 @@ public class TestRunTests : GameTest
 		Assert.Null(Active(EndScreen + "succesLabel"));
 		Restart();
 		Assert.Null(Active("EndScreen(Clone)"));
-		TestRun(5);
+		Build("0,0,50,-80,0;0,-120,50,-80,0;50,-80,150,-80,0;150,-80,250,-80,0;250,-80,350,-80,0;350,-80,400,-120,0;400,0,350,-80,0;50,-80,142,-117,0;0,-120,100,-120,0");
+		TestRun(8);
+		Assert.True(Globals.engine.vehiclePosition.y < -300);
 		Assert.NotNull(Active("EndScreen(Clone)/easyModePopup"));
 		Assert.Null(Active("EndScreen(Clone)/parent"));
 		Assert.Contains("purchase of INAPP_EasyMode requested; not paid", LogOf("tap EndScreen(Clone)/easyModePopup/easyModeBuy"));
@@ -43,16 +45,19 @@ public class TestRunTests : GameTest
 		Build(Deck);
 		Run("tap GUI/runTestBS\nwait 1.2");
 		Bridge.Girder girder = Bridge.girders.First();
-		Assert.Same(Globals.constraintMaterials[128], girder.view.GetComponent<Renderer>().material);
-		Run("tap GUI/stressBS");
+		Assert.NotNull(Active("GUI/stressBS/StressOff"));
 		Assert.Contains(girder.view.GetComponent<Renderer>().material, Globals.constraintMaterials.Take(128));
+		Run("tap GUI/stressBS");
+		Assert.NotNull(Active("GUI/stressBS/StressOn"));
+		Assert.Same(Globals.constraintMaterials[128], girder.view.GetComponent<Renderer>().material);
 		Run("tap GUI/stressBS\nwait 1");
 		Assert.True(Bridge.girders.Count < 4);
-		Assert.Same(Globals.constraintMaterials[128], Bridge.girders.First().view.GetComponent<Renderer>().material);
+		Assert.Contains(Bridge.girders.First().view.GetComponent<Renderer>().material, Globals.constraintMaterials.Take(128));
 		Run("wait 4");
 		Assert.NotNull(Active(EndScreen + "failLabel"));
 		Restart();
 		Assert.Equal(4, Bridge.girders.Count);
+		Assert.Same(Globals.constraintMaterials[128], Bridge.girders.First().view.GetComponent<Renderer>().material);
 		Assert.Equal("400 / 2260", Text("GUI/costLabel"));
 	}
 
