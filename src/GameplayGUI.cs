@@ -1796,6 +1796,11 @@ public class GameplayGUI : MonoBehaviour
                 EngineUserInteraction.isUserInteractionEnabled = true;
                 showGUI();
             }
+            else if (lastHintScreen.Equals("pause"))
+            {
+                hintTypeMenu.SetActive(false);
+                ShowPauseMenu();
+            }
             else
             {
                 endScreen.SetActive(true);

@@ -83,6 +83,10 @@ public class HintTests : GameTest
 		Assert.NotNull(Active("GUI/hintMenu2"));
 		Run("tap GUI/hintMenu2/hintCancel2\nwait 1");
 		Assert.NotNull(Active("GUI/pauseMenu/resumeBS"));
+		Run("tap GUI/pauseMenu/best hint\nwait 1");
+		HintByVideo("hintMenu2/hintFree2", "hintTypeCancel");
+		Assert.NotNull(Active("GUI/pauseMenu/resumeBS"));
+		Assert.Null(Active("EndScreen(Clone)"));
 		Run("tap GUI/pauseMenu/hintInfoPauseBS");
 		Assert.NotNull(Active("GUI/hintInfoMenu"));
 		Assert.Null(Active("GUI/pauseMenu"));
