@@ -202,7 +202,7 @@ public class EndGameGUI : MonoBehaviour {
 		hintButton.TouchUpInside+=(GameObject go) =>
 		{
 		};
-		playedLevel = ProgressController.currentlyPlayedLevel;
+		playedLevel = ProgressController.currentlyPlayedLevel - 1;
 
 		// Hides "next level" from level 25 on. The result screens also hide it for levels above
 		// 23.

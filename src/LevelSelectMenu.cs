@@ -7,10 +7,19 @@ public class LevelSelectMenu : MonoBehaviour
 	public ChooseModeMenu modeMenu;
 	public ButtonScript backButton;
 	GameObject levels;
+	MenuSlide slide;
+
+	// Back from a level, the slide starts on the played level's page.
+	void Awake()
+	{
+		slide = GetComponentInChildren<MenuSlide>();
+		levels = slide.levelsParentGO;
+		if (EndGameGUI.quitToLevels)
+			PlaceOnPage(EndGameGUI.playedLevel / 6);
+	}
 
 	void Start()
 	{
-		levels = GetComponentInChildren<MenuSlide>().levelsParentGO;
 		worldMenu.worldChoosen += ShowWorld;
 		modeMenu.modeChoosen += mode => ShowLevels();
 		for (int level = 1; level <= LevelNameHelper.levelBinding.Length; level++)
@@ -26,10 +35,20 @@ public class LevelSelectMenu : MonoBehaviour
 		return levels.transform.Find("Level" + level).GetComponent<ButtonScript>();
 	}
 
+	// The slide scrolls to the world's page from the page beside it, so its arrows and return position follow.
 	void ShowWorld(WorldName world)
 	{
+		int page = (int)world;
+		slide.leftArrowBS.gameObject.SetActiveRecursively(true);
+		slide.rightArrowBS.gameObject.SetActiveRecursively(true);
+		PlaceOnPage(page == 0 ? 1 : page - 1);
+		slide.SendMessage(page == 0 ? "ScrollRight" : "ScrollLeft");
+	}
+
+	void PlaceOnPage(int page)
+	{
 		Vector3 at = levels.transform.localPosition;
-		iTween.MoveTo(levels, iTween.Hash("position", new Vector3(-240 - 900 * (int)world, at.y, at.z), "islocal", true));
+		levels.transform.localPosition = new Vector3(-240 - 900 * page, at.y, at.z);
 	}
 
 	// Each button shows its level and stars, or that it is locked in the current mode.

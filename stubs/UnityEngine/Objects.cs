@@ -157,6 +157,13 @@ namespace UnityEngine
 			return gameObject.GetComponentInChildren<T>();
 		}
 
+		// Calls the method of that name, public or not, on each script of the object.
+		public void SendMessage(string methodName)
+		{
+			foreach (MonoBehaviour behaviour in gameObject.components.OfType<MonoBehaviour>().ToList())
+				Player.Call(behaviour, methodName);
+		}
+
 		internal Component CopyTo(GameObject target)
 		{
 			Component copy = (Component)MemberwiseClone();

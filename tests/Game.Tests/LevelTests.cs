@@ -137,7 +137,9 @@ public class LevelTests : GameTest
 		Assert.Null(Active("GUI/newMaterialPopup"));
 		foreach (int level in new[] { 13, 19 })
 		{
-			Run("tap GUI/pauseBS\nwait 1\ntap GUI/pauseMenu/backToLevels\nwait 1\ntap Level" + level + "\nwait 1");
+			Run("tap GUI/pauseBS\nwait 1\ntap GUI/pauseMenu/backToLevels\nwait 1");
+			Assert.True(Shown("Level" + (level - 6)), "the played level's page");
+			Run("tap Level" + level + "\nwait 1");
 			Assert.NotNull(Active("GUI/newWorldPopup"));
 			Run("tap GUI/newWorldPopup/newWorldOK");
 			Assert.Null(Active("GUI/newWorldPopup"));

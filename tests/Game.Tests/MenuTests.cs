@@ -28,6 +28,8 @@ public class MenuTests : GameTest
 		Assert.True(Shown("MenuManager/levelSelect"));
 		Assert.Null(Active("MenuManager/modeMenu"));
 		Assert.True(Shown("Level7"));
+		Run("drag 0 0 0.001 0\nwait 1");
+		Assert.True(Shown("Level7"));
 		Run("tap MenuManager/levelSelect/slide/rightArrow\nwait 1");
 		Assert.True(Shown("Level13"));
 		Run("tap MenuManager/levelSelect/slide/leftArrow\nwait 1\ntap MenuManager/levelSelect/slide/leftArrow\nwait 1");
@@ -40,6 +42,9 @@ public class MenuTests : GameTest
 		Run("tap MenuManager/modeMenu/backButton\nwait 1");
 		Assert.Null(Active("MenuManager/modeMenu"));
 		Assert.True(Shown("MainMenu/WorldMenu/world1"));
+		Run("tap MainMenu/WorldMenu/world4\nwait 1\ntap MenuManager/modeMenu/normalModeButton\nwait 1");
+		Assert.True(Shown("Level19"));
+		Assert.Null(Active("MenuManager/levelSelect/slide/rightArrow"));
 	}
 
 	[Fact]

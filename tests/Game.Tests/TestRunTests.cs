@@ -157,7 +157,8 @@ public class TestRunTests : GameTest
 	{
 		if (RunFresh())
 			return;
-		OpenLevel(1);
+		ProgressController.MarkLevelAsAvailable(6, GameMode.NormalMode);
+		OpenLevel(6);
 		Build(Extreme);
 		TestRun(8);
 		Assert.Contains("share panel opened", LogOf("tap " + EndScreen + "shareButton"));
@@ -168,18 +169,18 @@ public class TestRunTests : GameTest
 		Run("tap EndScreen(Clone)/StoreMenu/backButton");
 		Assert.Equal(-1000, Active("EndScreen(Clone)/StoreMenu").transform.position.y);
 		Run("tap " + EndScreen + "levelSelectBS\nwait 1");
-		Assert.True(Shown("MenuManager/levelSelect"));
-		Assert.Equal("2", Text("Level2/label"));
-		Assert.Equal("1***", Text("Level1/label"));
-		Run("tap Level1\nwait 1");
+		Assert.True(Shown("Level6"));
+		Assert.Equal("7", Text("Level7/label"));
+		Assert.Equal("6***", Text("Level6/label"));
+		Run("tap Level6\nwait 1");
 		TestRun(8);
 		Run("tap " + EndScreen + "mainMenuBS\nwait 1");
 		Assert.True(Shown("MainMenu/WorldMenu/world1"));
-		OpenLevel(1);
+		OpenLevel(6);
 		TestRun(8);
 		Run("tap " + EndScreen + "nextLevesBS\nwait 1");
-		Assert.Equal("Level2", Application.loadedLevelName);
-		Assert.Equal("LEVEL 2", Text("GUI/levelName"));
+		Assert.Equal("Level7", Application.loadedLevelName);
+		Assert.Equal("LEVEL 7", Text("GUI/levelName"));
 	}
 
 	[Fact]
