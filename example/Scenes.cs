@@ -158,9 +158,13 @@ public static class Scenes
 		return component.gameObject;
 	}
 
+	// The icons start hidden; ShowIcons reveals them.
 	static IconsContainerController Icons(GameObject parent, string path)
 	{
-		return Add<IconsContainerController>(parent, path, "icon1", "icon2");
+		GameObject go = Child(parent, path);
+		Hidden(go, "icon1");
+		Hidden(go, "icon2");
+		return go.AddComponent<IconsContainerController>();
 	}
 
 	static StoreMenu Store(GameObject parent, string path)

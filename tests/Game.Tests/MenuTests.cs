@@ -20,7 +20,7 @@ public class MenuTests : GameTest
 	{
 		if (RunFresh())
 			return;
-		Run("wait 1\ntap MainMenu/WorldMenu/world2\nwait 1");
+		Run("remote inReview 1\nwait 1\ntap MainMenu/WorldMenu/world2\nwait 1");
 		Assert.False(Shown("MainMenu/WorldMenu/world1"));
 		Assert.Contains("purchase of INAPP_EasyMode requested; not paid", LogOf("tap MenuManager/modeMenu/easyModeButton\nwait 1"));
 		Assert.NotNull(Active("MenuManager/modeMenu"));
@@ -28,6 +28,7 @@ public class MenuTests : GameTest
 		Assert.True(Shown("MenuManager/levelSelect"));
 		Assert.Null(Active("MenuManager/modeMenu"));
 		Assert.True(Shown("Level7"));
+		Assert.Null(Active("MenuManager/levelSelect/icons/icon1"));
 		Run("drag 0 0 0.001 0\nwait 1");
 		Assert.True(Shown("Level7"));
 		Run("tap MenuManager/levelSelect/slide/rightArrow\nwait 1");
@@ -42,8 +43,9 @@ public class MenuTests : GameTest
 		Run("tap MenuManager/modeMenu/backButton\nwait 1");
 		Assert.Null(Active("MenuManager/modeMenu"));
 		Assert.True(Shown("MainMenu/WorldMenu/world1"));
-		Run("tap MainMenu/WorldMenu/world4\nwait 1\ntap MenuManager/modeMenu/normalModeButton\nwait 1");
+		Run("remote inReview 0\ntap MainMenu/WorldMenu/world4\nwait 1\ntap MenuManager/modeMenu/normalModeButton\nwait 1");
 		Assert.True(Shown("Level19"));
+		Assert.NotNull(Active("MenuManager/levelSelect/icons/icon1"));
 		Assert.Null(Active("MenuManager/levelSelect/slide/rightArrow"));
 	}
 
