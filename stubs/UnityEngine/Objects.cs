@@ -87,7 +87,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public bool active { get { return activeInHierarchy; } }
 
 		public void SetActive(bool value)
 		{

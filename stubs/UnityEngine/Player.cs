@@ -55,7 +55,6 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			now += Time.deltaTime;
-			Time.time = (float)now;
 			foreach (MonoBehaviour behaviour in LiveBehaviours())
 			{
 				if (!behaviour.started && behaviour.live)

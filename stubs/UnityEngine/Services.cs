@@ -38,7 +38,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get { return 1f / 60; } }
-		public static float time { get; internal set; }
 	}
 
 	public static class Debug

@@ -35,11 +35,6 @@ namespace UnityEngine
 			return new Vector3(a.x * d, a.y * d, a.z * d);
 		}
 
-		public static Vector3 operator *(float d, Vector3 a)
-		{
-			return a * d;
-		}
-
 		public override string ToString()
 		{
 			return "(" + (int)System.Math.Round(x) + ", " + (int)System.Math.Round(y) + ")";

@@ -40,9 +40,13 @@ public class BuildingTests : GameTest
 			return;
 		OpenLevel(1);
 		Run("drag 0 0 80 0\ndrag 80 0 160 0\ntap GUI/modeBS\nwait 1\ndrag 40 2 40 2");
+		Assert.NotNull(Active("GUI/modeBS/DestroMode"));
+		Assert.Null(Active("GUI/modeBS/BuildMode"));
 		Assert.Equal("80 / 2260", Text("GUI/costLabel"));
 		Assert.Equal(80, Bridge.girders.Single().a.position.x);
 		Run("tap GUI/modeBS\nwait 1\ndrag 160 0 200 0");
+		Assert.NotNull(Active("GUI/modeBS/BuildMode"));
+		Assert.Null(Active("GUI/modeBS/DestroMode"));
 		Assert.Equal(2, Bridge.girders.Count);
 	}
 

@@ -144,6 +144,9 @@ public class HintTests : GameTest
 		Build(Best);
 		TestRun(8);
 		Run("tap GUI/ThreeStarsSolution/ThreeStarsSolutionYes\nwait 1");
+		Assert.False(Globals.engine.isRunning);
+		Assert.Null(Active("GUI/ThreeStarsSolution"));
+		Assert.NotNull(Active("GUI/hintMenu2/Icon_v2"));
 		HintByVideo("hintMenu2/hintFree2", "hintBuildBS");
 		Assert.Equal(Extreme, Bridge.Save());
 		TestRun(8);

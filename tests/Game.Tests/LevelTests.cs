@@ -88,20 +88,6 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void ModeButtonSwitchesBuildAndDestroy()
-	{
-		if (RunFresh())
-			return;
-		OpenLevel(1);
-		Run("tap GUI/modeBS");
-		Assert.NotNull(Active("GUI/modeBS/DestroMode"));
-		Assert.Null(Active("GUI/modeBS/BuildMode"));
-		Run("tap GUI/modeBS");
-		Assert.NotNull(Active("GUI/modeBS/BuildMode"));
-		Assert.Null(Active("GUI/modeBS/DestroMode"));
-	}
-
-	[Fact]
 	public void RunTestAndBackToEdit()
 	{
 		if (RunFresh())

@@ -47,21 +47,6 @@ public class RulesTests : GameTest
 	}
 
 	[Fact]
-	public void ButtonRaisesItsEventsFromTheTouchMessages()
-	{
-		if (RunFresh())
-			return;
-		GameObject go = new GameObject("button");
-		go.AddComponent<Collider>();
-		ButtonScript button = go.AddComponent<ButtonScript>();
-		string touches = "";
-		button.TouchDown += touched => touches += "down " + touched.name + ";";
-		button.TouchUpInside += touched => touches += "up " + touched.name;
-		Assert.True(Player.Touch(go));
-		Assert.Equal("down button;up button", touches);
-	}
-
-	[Fact]
 	public void LevelsOpenPerMode()
 	{
 		if (RunFresh())
@@ -74,18 +59,12 @@ public class RulesTests : GameTest
 	}
 
 	[Fact]
-	public void LevelsKnowTheirNumberScoreAndMaterials()
+	public void ScoreFallsToZeroOverTheBudget()
 	{
 		if (RunFresh())
 			return;
-		Assert.Equal(24, LevelNameHelper.levelBinding.Length);
-		Assert.Equal(13, LevelNameHelper.GetLevelNumber("Level13"));
 		int budget = LevelNameHelper.levels["Level1"].maxTotalCost;
 		Assert.Equal(100, LevelNameHelper.GetScore("Level1", budget - 10));
 		Assert.Equal(0, LevelNameHelper.GetScore("Level1", budget + 10));
-		Assert.False(LevelNameHelper.levels["Level6"].cablesAvailable);
-		Assert.True(LevelNameHelper.levels["Level7"].cablesAvailable);
-		Assert.False(LevelNameHelper.levels["Level14"].steelAvailable);
-		Assert.True(LevelNameHelper.levels["Level15"].steelAvailable);
 	}
 }

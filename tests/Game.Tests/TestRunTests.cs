@@ -86,20 +86,6 @@ public class TestRunTests : GameTest
 	}
 
 	[Fact]
-	public void YesToTheThreeStarOfferGoesBackToBuildingAndTheHints()
-	{
-		if (RunFresh())
-			return;
-		OpenLevel(1);
-		Build(Best);
-		TestRun(8);
-		Run("tap GUI/ThreeStarsSolution/ThreeStarsSolutionYes\nwait 1");
-		Assert.False(Globals.engine.isRunning);
-		Assert.Null(Active("GUI/ThreeStarsSolution"));
-		Assert.NotNull(Active("GUI/hintMenu2/Icon_v2"));
-	}
-
-	[Fact]
 	public void StarsFollowTheShareOfTheBudget()
 	{
 		if (RunFresh())
