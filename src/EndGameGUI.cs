@@ -260,7 +260,7 @@ public class EndGameGUI : MonoBehaviour {
 			} 
 			else
 			{
-				UnlockForVideo.gameObject.SetActive(false);
+				UnlockForVideo.gameObject.SetActive(true);
 			}
 			UnlockAllLevels.gameObject.SetActive(true);
 			UnlockCancel.gameObject.SetActive(true);
@@ -1001,6 +1001,7 @@ public class EndGameGUI : MonoBehaviour {
 	{
 		iconsContainerControllerLeft.HideIcons();
 		iconsContainerControllerRight.HideIcons();
+		iconsContainerControllerUp.HideIcons();
 	}
 
 }

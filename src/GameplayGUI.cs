@@ -657,12 +657,16 @@ public class GameplayGUI : MonoBehaviour
 
     public event Action<int> costChange;
 
+    private Action<int> coinsChanged;
+
     /// <summary>
     /// Unsubscribes the handlers added in Start. PluginManagerFacade is checked for null because it
     /// may already be destroyed while the scene is torn down.
     /// </summary>
     private void OnDestroy()
     {
+        OnDelete();
+        CoinsManager.Instance.NumberOfCoinsChanged -= coinsChanged;
         PluginManager.RateThisAppFailEvent -= RateThisAppWasHidden;
         PluginManager.RateThisAppSuccessEvent -= RateThisAppWasHidden;
         if (PluginManagerFacade.Instance != null)
@@ -1088,13 +1092,13 @@ public class GameplayGUI : MonoBehaviour
         }
 
 
-        // Keeps both coin labels equal to the balance after each change. The lambda is never
-        // removed.
-        CoinsManager.Instance.NumberOfCoinsChanged += (obj) =>
+        // Keeps both coin labels equal to the balance after each change; OnDestroy removes it.
+        coinsChanged = (obj) =>
         {
             hintCoins.text = "" + CoinsManager.Instance.NumberOfCoins;
             hintCoins2.text = "" + CoinsManager.Instance.NumberOfCoins;
         };
+        CoinsManager.Instance.NumberOfCoinsChanged += coinsChanged;
 
         PluginManagerFacade.Instance.FailWhileWathchingVideoEvent += videoFailEvent;
         PluginManagerFacade.Instance.VideoWatchedWithSuccessEvent += videoSuccessEvent;

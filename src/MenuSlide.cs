@@ -178,6 +178,7 @@ public class MenuSlide : MonoBehaviour {
 			if(!leftArrowBS.gameObject.active){
 				leftArrowBS.gameObject.SetActiveRecursively(true);
 			}
+			leftArrowBS.gameObject.GetComponent<Renderer>().enabled = true;
 			iTween.FadeTo(leftArrowBS.gameObject, 1, 1f);
 		}
 		

@@ -52,8 +52,12 @@ public class HintTests : GameTest
 		OpenLevel(1);
 		Run("tap GUI/hintBS\nwait 1");
 		HintByVideo("hintMenu2/hintFree2", "hintBuildBS");
+		exSpriteFont leftCoins = GameObject.Find("GUI").GetComponent<GameplayGUI>().hintCoins2;
 		Run("tap GUI/pauseBS\nwait 1\ntap GUI/pauseMenu/restartLevel\nwait 1");
 		Assert.Equal("HINT 2/3", Text("GUI/hintBS/ver1/label"));
+		IAPManager.Instance.ReportPaidPurchaseForTest("INAPP_25Coins");
+		Assert.Equal("25", GameObject.Find("GUI").GetComponent<GameplayGUI>().hintCoins2.text);
+		Assert.Equal("0", leftCoins.text);
 		Assert.Equal(2, HintHelper.IsHintAvailable(1, HintHelper.BEST_SOLUTION_SUFIX, GameMode.NormalMode) + 1);
 	}
 
