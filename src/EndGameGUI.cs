@@ -401,24 +401,24 @@ public class EndGameGUI : MonoBehaviour {
 	private void showFirstStar()
 	{
 		sstar1.gameObject.SetActive(true);
-		Vector3 temp = sstar1.transform.localScale;
-		Vector3 newScale = new Vector3(temp.x + temp.x * 0.5f, temp.y + temp.y* 0.5f, temp.z);		
+		Vector3 scale = sstar1.transform.localScale;
+		Vector3 newScale = new Vector3(scale.x + scale.x * 0.5f, scale.y + scale.y* 0.5f, scale.z);		
 		iTween.ScaleFrom(sstar1,newScale,1.0F);
 	}
 	
 	private void showSecondStar()
 	{
 		sstar2.gameObject.SetActive(true);
-		Vector3 temp = sstar2.transform.localScale;
-		Vector3 newScale = new Vector3(temp.x + temp.x * 0.5f, temp.y + temp.y* 0.5f, temp.z);		
+		Vector3 scale = sstar2.transform.localScale;
+		Vector3 newScale = new Vector3(scale.x + scale.x * 0.5f, scale.y + scale.y* 0.5f, scale.z);		
 		iTween.ScaleFrom(sstar2,newScale,1.0F);
 	}
 	
 	private void showThirdStar()
 	{
 		sstar3.gameObject.SetActive(true);
-		Vector3 temp = sstar3.transform.localScale;
-		Vector3 newScale = new Vector3(temp.x + temp.x * 0.5f, temp.y + temp.y* 0.5f, temp.z);		
+		Vector3 scale = sstar3.transform.localScale;
+		Vector3 newScale = new Vector3(scale.x + scale.x * 0.5f, scale.y + scale.y* 0.5f, scale.z);		
 		iTween.ScaleFrom(sstar3,newScale ,1.0F);
 	}
 

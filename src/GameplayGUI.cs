@@ -186,17 +186,14 @@ public class GameplayGUI : MonoBehaviour
         int screenHeight = Screen.height;
         int longDelta = 0;
         float dpi = Screen.dpi;
-        // Despite the names, screenLeftX is the screen width in pixels and screenRightX is that
-        // width in centimetres (inches × 2.54).
-        float screenLeftX = UnityEngine.Screen.width;
-        float screenRightX = (screenLeftX / dpi) * 2.54f;
+        float screenWidthInCm = (screenWidth / dpi) * 2.54f;
 
 
         // On screens wider than 10 cm, buttons are pulled 7 units further toward the edges.
         // Example: 2048 px at 264 dpi = 7.76 in ≈ 19.7 cm, so longDelta = 7. Screen.dpi is 0 when
         // the device does not report it; float division then gives infinity, which also takes this
         // branch.
-        if (screenRightX > 10)
+        if (screenWidthInCm > 10)
         {
             longDelta = 7;
         }
@@ -929,15 +926,15 @@ public class GameplayGUI : MonoBehaviour
         }
         else
         {
-            Color red = new Color();
-            red.r = 0.6f;
-            red.g = 0.6f;
-            red.b = 0.6f;
-            red.a = 1.0f;
+            Color grey = new Color();
+            grey.r = 0.6f;
+            grey.g = 0.6f;
+            grey.b = 0.6f;
+            grey.a = 1.0f;
             mat2BS.transform.Find("On").transform.gameObject.SetActive(false);
             mat2BS.transform.Find("Off").transform.gameObject.SetActive(true);
-            mat2BS.transform.Find("Off").GetComponent<exSprite>().color = red;
-            mat2BS.transform.Find("Off").transform.Find("Sprite").GetComponent<exSprite>().color = red;
+            mat2BS.transform.Find("Off").GetComponent<exSprite>().color = grey;
+            mat2BS.transform.Find("Off").transform.Find("Sprite").GetComponent<exSprite>().color = grey;
 
         }
 
@@ -947,15 +944,15 @@ public class GameplayGUI : MonoBehaviour
         }
         else
         {
-            Color red = new Color();
-            red.r = 0.6f;
-            red.g = 0.6f;
-            red.b = 0.6f;
-            red.a = 1.0f;
+            Color grey = new Color();
+            grey.r = 0.6f;
+            grey.g = 0.6f;
+            grey.b = 0.6f;
+            grey.a = 1.0f;
             mat3BS.transform.Find("On").transform.gameObject.SetActive(false);
             mat3BS.transform.Find("Off").transform.gameObject.SetActive(true);
-            mat3BS.transform.Find("Off").GetComponent<exSprite>().color = red;
-            mat3BS.transform.Find("Off").transform.Find("Sprite").GetComponent<exSprite>().color = red;
+            mat3BS.transform.Find("Off").GetComponent<exSprite>().color = grey;
+            mat3BS.transform.Find("Off").transform.Find("Sprite").GetComponent<exSprite>().color = grey;
         }
 
 
@@ -1057,17 +1054,17 @@ public class GameplayGUI : MonoBehaviour
         // Help texts point at the buttons' GameObjects, so they are bound before ArrangeButtons
         // moves the buttons and ArrangeTexts lays the texts out against them.
         helpTextsGO = Instantiate(Resources.Load("HelpTexts")) as GameObject;
-        HelpTexts hl = helpTextsGO.GetComponent<HelpTexts>();
-        hl.clearAllBS = clearAllBS.gameObject;
-        hl.hintBS = helpButton.gameObject;
-        hl.gridBS = gridBS.gameObject;
-        hl.hintBS = hintBS.gameObject;
-        hl.mainMenuBS = pauseBS.gameObject;
-        hl.budgetBS = starBar.gameObject;
-        hl.testBS = runTestBS.gameObject;
-        hl.undoBS = undoBS.gameObject;
-        hl.modeBS = modeBS.gameObject;
-        hl.materialBS = mat1BS.gameObject;
+        HelpTexts helpTexts = helpTextsGO.GetComponent<HelpTexts>();
+        helpTexts.clearAllBS = clearAllBS.gameObject;
+        helpTexts.hintBS = helpButton.gameObject;
+        helpTexts.gridBS = gridBS.gameObject;
+        helpTexts.hintBS = hintBS.gameObject;
+        helpTexts.mainMenuBS = pauseBS.gameObject;
+        helpTexts.budgetBS = starBar.gameObject;
+        helpTexts.testBS = runTestBS.gameObject;
+        helpTexts.undoBS = undoBS.gameObject;
+        helpTexts.modeBS = modeBS.gameObject;
+        helpTexts.materialBS = mat1BS.gameObject;
         helpTextsGO.SetActive(false);
 
         hintMenu.SetActiveRecursively(false);
@@ -1077,7 +1074,7 @@ public class GameplayGUI : MonoBehaviour
         // happens to be -100.
         bridgeCost = -100;
         ArrangeButtons();
-        hl.ArrangeTexts();
+        helpTexts.ArrangeTexts();
         costLabel.GetComponent<exSpriteFont>().text = "";
 
         stressBS.gameObject.SetActiveRecursively(false);

@@ -97,12 +97,12 @@ public class MenuManager : MonoBehaviour {
 				levelSelectMenu.GetComponentInChildren<IconsContainerController>().HideIcons(0f);
 			}
 			
-		    float diagonalInInches;
+		    float screenWidthInCm;
 			float screenDPI = Screen.dpi;
 			float screenWidth = Screen.width;
-			diagonalInInches = screenWidth /  screenDPI * 2.54f;
+			screenWidthInCm = screenWidth /  screenDPI * 2.54f;
 			
-			bool isTabletOrBigPhone = diagonalInInches > 10 ? true : false;
+			bool isTabletOrBigPhone = screenWidthInCm > 10 ? true : false;
 			if(!isTabletOrBigPhone)
 			{
 				PluginManagerFacade.Instance.HideBannerFacade();
