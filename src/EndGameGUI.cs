@@ -309,7 +309,7 @@ public class EndGameGUI : MonoBehaviour {
 			GameObject.Find("Finish").GetComponent<ProgressController>().restartLevelCommand();
 			gameplayGUI = progresController.gameplayGUI;
 			gameplayGUI.showGUI();
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 			popupAlreadyShown = false;
 		};
 
@@ -331,7 +331,7 @@ public class EndGameGUI : MonoBehaviour {
 			{
 			}
 			hideIcons();
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		};
 		
 		upgradeBS.TouchUpInside += (GameObject go)  =>
@@ -512,7 +512,7 @@ public class EndGameGUI : MonoBehaviour {
 				gameObject.transform.Find("parent").Find("HintButton").Find("ver1").gameObject.SetActive(false);
 				gameObject.transform.Find("parent").Find("HintButton").Find("ver2").gameObject.SetActive(true);
 			}
-			base.gameObject.SetActive(true);
+			gameObject.SetActive(true);
 			popupAlreadyShown = true;
 			failLabel.SetActive(false);
 			if(PluginManagerFacade.Instance.IsPluginManagerReady)
@@ -565,7 +565,7 @@ public class EndGameGUI : MonoBehaviour {
 					// Wide screens get icon columns on both sides and narrower ones get a row on
 					// top. 1920x1080 gives 1.78 (sides), and 1024x768 gives 1.33 (top). showIcons
 					// uses the same 1.6 split, so the two must stay in step.
-					float aspect = (float)Screen.width / (float)Screen.height;
+					float aspect = (float)Screen.width / Screen.height;
 					if(aspect > 1.6f)
 					{
 					iconsContainerControllerRight.gameObject.transform.parent.gameObject.SetActive(true);						
@@ -703,7 +703,7 @@ public class EndGameGUI : MonoBehaviour {
 		EngineUserInteraction.isUserInteractionEnabled = true;
 		gameplayGUI = progresController.gameplayGUI;
 		gameplayGUI.showGUI();
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		popupAlreadyShown = false;
 	}
 	public void ShowEasyModePopup()
@@ -727,7 +727,7 @@ public class EndGameGUI : MonoBehaviour {
 	private void ShowHardModePopup()
 	{
 		
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		gameObject.transform.Find("parent").gameObject.SetActive(false);
 		EngineUserInteraction.isBuildingAndDestroyingAllowed = false;
 		engineUserInteraction.blockCamera(true);
@@ -814,7 +814,7 @@ public class EndGameGUI : MonoBehaviour {
 		}
 		PlayerPrefsMD5.SetInt("failCounter", PlayerPrefsMD5.GetInt("failCounter")+1);
 		Debug.Log("fail screen");
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		popupAlreadyShown = true;
 		scoreGO.SetActive(false);
 		scoreLabelGO.SetActive(false);
@@ -853,7 +853,7 @@ public class EndGameGUI : MonoBehaviour {
 
 
 			
-				float aspect = (float)Screen.width / (float)Screen.height;
+				float aspect = (float)Screen.width / Screen.height;
 				if(aspect > 1.6f)
 				{
 					iconsContainerControllerUp.gameObject.transform.parent.gameObject.SetActive(false);
@@ -984,7 +984,7 @@ public class EndGameGUI : MonoBehaviour {
 	public void showIcons()
 	{
 
-		float aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 		if(aspect > 1.6f)
 		{
 			iconsContainerControllerLeft.ShowIcons(0.25f);

@@ -183,7 +183,6 @@ public class GameplayGUI : MonoBehaviour
     {
 
         int screenWidth = Screen.width;
-        int screenHeight = Screen.height;
         int longDelta = 0;
         float dpi = Screen.dpi;
         float screenWidthInCm = (screenWidth / dpi) * 2.54f;
@@ -444,12 +443,7 @@ public class GameplayGUI : MonoBehaviour
 
             if (Tutorial.isTutorialActive)
             {
-                Color col;
-                col = new Color();
-                col.r = 0.6f;
-                col.g = 0.6f;
-                col.b = 0.6f;
-                col.a = 1.0f;
+                Color col = new Color(0.6f, 0.6f, 0.6f, 1.0f);
                 pauseMenu.transform.Find("best hint").Find("ver1").Find("Sprite").GetComponent<exSprite>().color = col;
                 pauseMenu.transform.Find("best hint").Find("ver1").Find("label").GetComponent<exSpriteFont>().botColor = col;
                 pauseMenu.transform.Find("best hint").Find("ver1").Find("label").GetComponent<exSpriteFont>().topColor = col;
@@ -754,12 +748,7 @@ public class GameplayGUI : MonoBehaviour
         // state persists between openings.
         if (Tutorial.isTutorialActive)
         {
-            Color col;
-            col = new Color();
-            col.r = 0.6f;
-            col.g = 0.6f;
-            col.b = 0.6f;
-            col.a = 1.0f;
+            Color col = new Color(0.6f, 0.6f, 0.6f, 1.0f);
             pauseMenu.transform.Find("best hint").Find("ver1").Find("Sprite").GetComponent<exSprite>().color = col;
             pauseMenu.transform.Find("best hint").Find("ver1").Find("label").GetComponent<exSpriteFont>().botColor = col;
             pauseMenu.transform.Find("best hint").Find("ver1").Find("label").GetComponent<exSpriteFont>().topColor = col;
@@ -770,12 +759,7 @@ public class GameplayGUI : MonoBehaviour
         }
         else
         {
-            Color col;
-            col = new Color();
-            col.r = 1f;
-            col.g = 1f;
-            col.b = 1f;
-            col.a = 1.0f;
+            Color col = new Color(1f, 1f, 1f, 1.0f);
             pauseMenu.transform.Find("best hint").Find("ver1").Find("Sprite").GetComponent<exSprite>().color = col;
             pauseMenu.transform.Find("best hint").Find("ver1").Find("label").GetComponent<exSpriteFont>().botColor = col;
             pauseMenu.transform.Find("best hint").Find("ver1").Find("label").GetComponent<exSpriteFont>().topColor = col;
@@ -926,11 +910,7 @@ public class GameplayGUI : MonoBehaviour
         }
         else
         {
-            Color grey = new Color();
-            grey.r = 0.6f;
-            grey.g = 0.6f;
-            grey.b = 0.6f;
-            grey.a = 1.0f;
+            Color grey = new Color(0.6f, 0.6f, 0.6f, 1.0f);
             mat2BS.transform.Find("On").transform.gameObject.SetActive(false);
             mat2BS.transform.Find("Off").transform.gameObject.SetActive(true);
             mat2BS.transform.Find("Off").GetComponent<exSprite>().color = grey;
@@ -944,11 +924,7 @@ public class GameplayGUI : MonoBehaviour
         }
         else
         {
-            Color grey = new Color();
-            grey.r = 0.6f;
-            grey.g = 0.6f;
-            grey.b = 0.6f;
-            grey.a = 1.0f;
+            Color grey = new Color(0.6f, 0.6f, 0.6f, 1.0f);
             mat3BS.transform.Find("On").transform.gameObject.SetActive(false);
             mat3BS.transform.Find("Off").transform.gameObject.SetActive(true);
             mat3BS.transform.Find("Off").GetComponent<exSprite>().color = grey;
@@ -2248,7 +2224,6 @@ public class GameplayGUI : MonoBehaviour
         if (bridgeCost != engineUserInteraction.bridge.cost + ucsm.Cost && !isSimulation)
         {
             int cost = engineUserInteraction.bridge.cost + ucsm.Cost;
-            int costCpy = cost;
 
             costLabel.GetComponent<exSpriteFont>().text = "" + cost + " / " + engineUserInteraction.bridge.maxTotalCost;
 
@@ -2260,11 +2235,11 @@ public class GameplayGUI : MonoBehaviour
             // The colour changes only when the cost crosses the limit. Example: limit 100,
             // previous 90, new 110 → red; back to 95 → white. A cost staying over the limit keeps
             // red without being set again.
-            if (costCpy > engineUserInteraction.bridge.maxTotalCost && bridgeCost <= engineUserInteraction.bridge.maxTotalCost)
+            if (cost > engineUserInteraction.bridge.maxTotalCost && bridgeCost <= engineUserInteraction.bridge.maxTotalCost)
             {
                 costLabel.GetComponent<exSpriteFont>().botColor = Color.red;
             }
-            else if (costCpy <= engineUserInteraction.bridge.maxTotalCost && bridgeCost > engineUserInteraction.bridge.maxTotalCost)
+            else if (cost <= engineUserInteraction.bridge.maxTotalCost && bridgeCost > engineUserInteraction.bridge.maxTotalCost)
             {
                 costLabel.GetComponent<exSpriteFont>().botColor = Color.white;
             }

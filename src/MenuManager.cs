@@ -46,8 +46,6 @@ public class MenuManager : MonoBehaviour {
 		activeMenu = "worldMenu";
 		worldMenuScreen = mainMenu.gameObject.transform.Find("WorldMenu").gameObject.GetComponent<ChooseWorldMenu>();
 		
-		Vector3 cantest = Camera.main.ScreenToWorldPoint(new Vector3(0,0,0));
-		
 		OnScreenPos = GameObject.Find ("OnScreenPosition").transform.position;
 		OffScreenPos = GameObject.Find ("OffScreenPosition").transform.position;
 		
@@ -102,7 +100,7 @@ public class MenuManager : MonoBehaviour {
 			float screenWidth = Screen.width;
 			screenWidthInCm = screenWidth /  screenDPI * 2.54f;
 			
-			bool isTabletOrBigPhone = screenWidthInCm > 10 ? true : false;
+			bool isTabletOrBigPhone = screenWidthInCm > 10;
 			if(!isTabletOrBigPhone)
 			{
 				PluginManagerFacade.Instance.HideBannerFacade();
