@@ -500,7 +500,7 @@ public class EndGameGUI : MonoBehaviour {
 			// ver1 shows the hint progress only while another hint is within the level's allowance
 			// and the level has no stars yet. With hintOnScene 1 and a maximum of 3 the label
 			// reads "2/3"; otherwise ver2 is shown.
-			if(gameplayGUI.hintOnScene+1 <=gameplayGUI.maxHintsAvailableForLevel&&ProgressController.GetStarsNumberForLevel(ProgressController.currentlyPlayedLevel, GameModeHelper.currentMode)<1)
+			if(gameplayGUI.hintOnScene+1 <=gameplayGUI.maxHintsAvailableForLevel&&ProgressController.GetStarsNumberForLevel(ProgressController.currentlyPlayedLevel, GameModeHelper.currentMode)<ProgressController.ONE_STAR)
 			{
 				gameObject.transform.Find("parent").Find("HintButton").Find("ver1").gameObject.SetActive(true);
 				gameObject.transform.Find("parent").Find("HintButton").Find("ver1").Find("label").gameObject.GetComponent<exSpriteFont>().
@@ -798,7 +798,7 @@ public class EndGameGUI : MonoBehaviour {
 		gameplayGUI = progresController.gameplayGUI;
 		
 		hintBS.gameObject.SetActive(true);
-		if(gameplayGUI.hintOnScene+1 <=gameplayGUI.maxHintsAvailableForLevel&&ProgressController.GetStarsNumberForLevel(ProgressController.currentlyPlayedLevel, GameModeHelper.currentMode)<1)
+		if(gameplayGUI.hintOnScene+1 <=gameplayGUI.maxHintsAvailableForLevel&&ProgressController.GetStarsNumberForLevel(ProgressController.currentlyPlayedLevel, GameModeHelper.currentMode)<ProgressController.ONE_STAR)
 		{
 			Debug.Log("test1");
 			gameObject.transform.Find("parent").Find("HintButton").Find("ver1").gameObject.SetActive(true);

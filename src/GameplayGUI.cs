@@ -2378,8 +2378,7 @@ public class GameplayGUI : MonoBehaviour
 
             levelName.gameObject.SetActiveRecursively(true);
 
-            // Uses the literal 1 where the other checks use ProgressController.ONE_STAR.
-            if (hintOnScene + 1 <= maxHintsAvailableForLevel && ProgressController.GetStarsNumberForLevel(ProgressController.currentlyPlayedLevel, GameModeHelper.currentMode) < 1)
+            if (hintOnScene + 1 <= maxHintsAvailableForLevel && ProgressController.GetStarsNumberForLevel(ProgressController.currentlyPlayedLevel, GameModeHelper.currentMode) < ProgressController.ONE_STAR)
             {
                 hintBS.transform.Find("ver1").gameObject.SetActive(true);
 
