@@ -956,7 +956,7 @@ public class GameplayGUI : MonoBehaviour
 
         DontDestroyOnLoad(music);
 
-        // The saved grid state; GetInt presumably returns 0 when the key is missing. Each state
+        // The saved grid state; GetInt returns 0 when the key is missing. Each state
         // sets the grid visibility, the material alpha and the button face.
         gridState = PlayerPrefsMD5.GetInt("gridState");
 

@@ -187,7 +187,7 @@ public class MainMenu : MonoBehaviour {
 		
 		if(PlayerPrefsMD5.GetInt("firstLaunch") == 0){
 			PlayerPrefsMD5.SetInt("firstLaunch", 1);
-			PlayerPrefsMD5.SetInt("gridState", 1);
+			PlayerPrefsMD5.SetInt("gridState", (int)GridState.STATE_GRID_VISIBLE_VERY_LIGHT);
 		}
 
 		IAPManager.Instance.InitializeIAPManger();
